@@ -179,6 +179,7 @@ public class MenuManager : MonoBehaviour
         if (jumpableSequenceIndex == instrGameplayVO.Length)
         {
 
+            inJumpableSequence = false;
             stopSounds();
             SendMessage("menuEnterInfo");
         }
