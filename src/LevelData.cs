@@ -64,7 +64,7 @@ public class LevelData : UnityEngine.MonoBehaviour
 		level++;
 		// Past the end of the interval table, each level shrinks the interval by 3% with a floor
 		// of 0.5, e.g. 1.0 becomes 0.97 then 0.9409.
-		if (level < global::UnityScript.Lang.Extensions.get_length((System.Array)levelIntervals))
+		if (level < levelIntervals.Length)
 		{
 			currentInterval = levelIntervals[level];
 		}
@@ -72,7 +72,7 @@ public class LevelData : UnityEngine.MonoBehaviour
 		{
 			currentInterval = Mathf.Max((float)0.5f, (float)((float)currentInterval * 0.97f));
 		}
-		if (level < global::UnityScript.Lang.Extensions.get_length((System.Array)levelTiles))
+		if (level < levelTiles.Length)
 		{
 			currentTiles = levelTiles[level];
 		}
@@ -82,7 +82,7 @@ public class LevelData : UnityEngine.MonoBehaviour
 			// 6.
 			currentTiles = (int)Mathf.Min((float)6, (float)(3 + Mathf.Floor((float)(level / 8))));
 		}
-		if (level < global::UnityScript.Lang.Extensions.get_length((System.Array)levelRequirements))
+		if (level < levelRequirements.Length)
 		{
 			currentReq = levelRequirements[level];
 		}
@@ -92,11 +92,11 @@ public class LevelData : UnityEngine.MonoBehaviour
 			currentReq = (int)(5 + Mathf.Floor((float)((level - 2) / 2)));
 		}
 		// Drop bounds keep their last table value once the tables are exhausted.
-		if (level < global::UnityScript.Lang.Extensions.get_length((System.Array)levelDropMins))
+		if (level < levelDropMins.Length)
 		{
 			dropMinInt = levelDropMins[level];
 		}
-		if (level < global::UnityScript.Lang.Extensions.get_length((System.Array)levelDropMaxs))
+		if (level < levelDropMaxs.Length)
 		{
 			dropMaxInt = levelDropMaxs[level];
 		}

@@ -98,21 +98,21 @@ public class MainGame : UnityEngine.MonoBehaviour
 
 	public virtual void Start()
 	{
-		if (global::UnityScript.Lang.Extensions.get_length((System.Array)colContents) != 20)
+		if (colContents.Length != 20)
 		{
 			global::UnityEngine.Debug.LogError((object)"MainGame script colContents array must be size 20.  Please fix this in the editor.");
 		}
 		// Clip index for a tile type t (0-based) at column c is t*5+c, so type 2 in column 4 uses
 		// index 14.
-		if (global::UnityScript.Lang.Extensions.get_length((System.Array)tileChimes) != 30 || global::UnityScript.Lang.Extensions.get_length((System.Array)missChimes) != 30 || global::UnityScript.Lang.Extensions.get_length((System.Array)catcherChimes) != 30 || global::UnityScript.Lang.Extensions.get_length((System.Array)tileAuraFX) != 30)
+		if (tileChimes.Length != 30 || missChimes.Length != 30 || catcherChimes.Length != 30 || tileAuraFX.Length != 30)
 		{
 			global::UnityEngine.Debug.LogError((object)"MainGame script chimes & tile FX audioClip arrays must be size 30 and filled with the audio files for each event, in the order {type1_left, type1_leftmid, type1_mid, type1_rightmid, type1_right, type2_left, type2_leftmid, ...}.  Please fix this in the editor.");
 		}
-		if (global::UnityScript.Lang.Extensions.get_length((System.Array)clearFX) != 5 || global::UnityScript.Lang.Extensions.get_length((System.Array)catcherFX) != 5 || global::UnityScript.Lang.Extensions.get_length((System.Array)catcherAuraFX) != 5 || global::UnityScript.Lang.Extensions.get_length((System.Array)tilePersistentSources) != 5)
+		if (clearFX.Length != 5 || catcherFX.Length != 5 || catcherAuraFX.Length != 5 || tilePersistentSources.Length != 5)
 		{
 			global::UnityEngine.Debug.LogError((object)"MainGame script catcher and clear FX arrays, and tile/column persistent audio source array must be size 5 and filled with the audio files for the left, leftmid, mid, rightmid and right positions of each sound.  Please fix this in the editor.");
 		}
-		if (global::UnityScript.Lang.Extensions.get_length((System.Array)tutorialVOs) != global::UnityScript.Lang.Extensions.get_length((System.Array)tutorialsHeard))
+		if (tutorialVOs.Length != tutorialsHeard.Length)
 		{
 			global::UnityEngine.Debug.LogError((object)"MainGame tutorialsHeard list must be same length as tutorial samples list.  Please fix this in the editor.");
 		}
@@ -125,11 +125,11 @@ public class MainGame : UnityEngine.MonoBehaviour
 		playerSoundDelay = 0f;
 		catcherPersistentSource.Stop();
 		catcherPersistentSource.volume = 0.5f;
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)tilePersistentSources); i++)
+		for (int i = 0; i < tilePersistentSources.Length; i++)
 		{
 			tilePersistentSources[i].Stop();
 		}
-		for (int j = 0; j < global::UnityScript.Lang.Extensions.get_length((System.Array)tutorialsHeard); j++)
+		for (int j = 0; j < tutorialsHeard.Length; j++)
 		{
 			tutorialsHeard[j] = false;
 		}
@@ -185,7 +185,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 	{
 		catcherPos = 2;
 		score = 0;
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)colContents); i++)
+		for (int i = 0; i < colContents.Length; i++)
 		{
 			colContents[i] = 0;
 		}
@@ -207,7 +207,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 			catcherPersistentSource.clip = catcherAuraFX[catcherPos];
 			catcherPersistentSource.Play();
 		}
-		for (int j = 0; j < global::UnityScript.Lang.Extensions.get_length((System.Array)tutorialsHeard); j++)
+		for (int j = 0; j < tutorialsHeard.Length; j++)
 		{
 			tutorialsHeard[j] = false;
 		}
@@ -226,7 +226,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 		running = false;
 		gamePlaying = false;
 		catcherPersistentSource.Stop();
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)tilePersistentSources); i++)
+		for (int i = 0; i < tilePersistentSources.Length; i++)
 		{
 			tilePersistentSources[i].Stop();
 		}
@@ -342,7 +342,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 	private void duckPersistentCues()
 	{
 		catcherPersistentSource.volume = 0f;
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)tilePersistentSources); i++)
+		for (int i = 0; i < tilePersistentSources.Length; i++)
 		{
 			tilePersistentSources[i].volume = 0f;
 		}
@@ -351,7 +351,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 	private void unduckPersistentCues()
 	{
 		catcherPersistentSource.volume = 0.5f;
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)tilePersistentSources); i++)
+		for (int i = 0; i < tilePersistentSources.Length; i++)
 		{
 			tilePersistentSources[i].volume = 1f;
 		}
@@ -364,7 +364,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 		queueSound(levelCompleteVO);
 		catcherContents.length = 0;
 		missCount = 0;
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)colContents); i++)
+		for (int i = 0; i < colContents.Length; i++)
 		{
 			colContents[i] = 0;
 		}
@@ -387,7 +387,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 		queueSound(levelFailVO);
 		catcherContents.length = 0;
 		missCount = 0;
-		for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)colContents); i++)
+		for (int i = 0; i < colContents.Length; i++)
 		{
 			colContents[i] = 0;
 		}
@@ -723,7 +723,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 			else
 			{
 				catcherPersistentSource.Stop();
-				for (int i = 0; i < global::UnityScript.Lang.Extensions.get_length((System.Array)tilePersistentSources); i++)
+				for (int i = 0; i < tilePersistentSources.Length; i++)
 				{
 					tilePersistentSources[i].Stop();
 				}

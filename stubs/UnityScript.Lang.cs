@@ -1,4 +1,4 @@
-// A small working replacement for the UnityScript runtime's Array and Extensions: a growable list
+// A small working replacement for the UnityScript runtime's Array: a growable list
 // of objects, with only the members that the game's scripts call.
 using System.Collections.Generic;
 
@@ -50,14 +50,6 @@ namespace UnityScript.Lang
 		{
 			items.InsertRange(0, others);
 			items.Insert(0, item);
-		}
-	}
-
-	public static class Extensions
-	{
-		public static int get_length(System.Array array)
-		{
-			return array.Length;
 		}
 	}
 }
