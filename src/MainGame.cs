@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -538,11 +537,11 @@ public class MainGame : UnityEngine.MonoBehaviour
 		if (isEvent)
 		{
 			endOfSoundCallback = "onTimerResume";
-			if (catcherContents.length > 1 && RuntimeServices.EqualityOperator(catcherContents[0], catcherContents[1]))
+			if (catcherContents.length > 1 && (int)catcherContents[0] == (int)catcherContents[1])
 			{
-				queueSoundHalf(catcherChimes[(int)RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Subtraction", catcherContents[0], 1), 5), catcherPos))]);
+				queueSoundHalf(catcherChimes[((int)catcherContents[0] - 1) * 5 + catcherPos]);
 				catcherContents.Shift();
-				queueSoundHalf(catcherChimes[(int)RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Subtraction", catcherContents[0], 1), 5), catcherPos))]);
+				queueSoundHalf(catcherChimes[((int)catcherContents[0] - 1) * 5 + catcherPos]);
 				catcherContents.Shift();
 				queueSoundHalf(clearFX[catcherPos]);
 				num++;
@@ -556,23 +555,23 @@ public class MainGame : UnityEngine.MonoBehaviour
 			}
 			for (int i = 0; i < catcherContents.length; i++)
 			{
-				queueSoundHalf(catcherChimes[(int)RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Subtraction", catcherContents[i], 1), 5), catcherPos))]);
+				queueSoundHalf(catcherChimes[((int)catcherContents[i] - 1) * 5 + catcherPos]);
 			}
 		}
 		else
 		{
-			if (catcherContents.length > 1 && RuntimeServices.EqualityOperator(catcherContents[0], catcherContents[1]))
+			if (catcherContents.length > 1 && (int)catcherContents[0] == (int)catcherContents[1])
 			{
-				queuePlayerSoundHalf(catcherChimes[(int)RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Subtraction", catcherContents[0], 1), 5), catcherPos))]);
+				queuePlayerSoundHalf(catcherChimes[((int)catcherContents[0] - 1) * 5 + catcherPos]);
 				catcherContents.Shift();
-				queuePlayerSoundHalf(catcherChimes[(int)RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Subtraction", catcherContents[0], 1), 5), catcherPos))]);
+				queuePlayerSoundHalf(catcherChimes[((int)catcherContents[0] - 1) * 5 + catcherPos]);
 				catcherContents.Shift();
 				queuePlayerSoundHalf(clearFX[catcherPos]);
 				num++;
 			}
 			for (int j = 0; j < catcherContents.length; j++)
 			{
-				queuePlayerSoundHalf(catcherChimes[(int)RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Addition", RuntimeServices.InvokeBinaryOperator("op_Multiply", RuntimeServices.InvokeBinaryOperator("op_Subtraction", catcherContents[j], 1), 5), catcherPos))]);
+				queuePlayerSoundHalf(catcherChimes[((int)catcherContents[j] - 1) * 5 + catcherPos]);
 			}
 		}
 		if (catcherContents.length > 0 && tutorialMode && !tutorialsHeard[2])
@@ -683,8 +682,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 			// gates the next one.
 			if (!(soundDelay > 0f))
 			{
-				audio.PlayOneShot((AudioClip)RuntimeServices.Coerce(soundQueue[0], typeof(AudioClip)));
-				soundDelay = RuntimeServices.UnboxSingle(soundDelayQueue.Shift());
+				audio.PlayOneShot((AudioClip)soundQueue[0]);
+				soundDelay = (float)soundDelayQueue.Shift();
 				soundQueue.Shift();
 			}
 		}
@@ -703,8 +702,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 			playerSoundDelay -= Time.deltaTime;
 			if (!(playerSoundDelay > 0f))
 			{
-				audio.PlayOneShot((AudioClip)RuntimeServices.Coerce(playerSoundQueue[0], typeof(AudioClip)));
-				playerSoundDelay = RuntimeServices.UnboxSingle(playerSoundDelayQueue.Shift());
+				audio.PlayOneShot((AudioClip)playerSoundQueue[0]);
+				playerSoundDelay = (float)playerSoundDelayQueue.Shift();
 				playerSoundQueue.Shift();
 			}
 		}

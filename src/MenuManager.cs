@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MenuManager : MonoBehaviour
