@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,12 +5,8 @@ using UnityEngine;
 /// the same object; every key checked independently, so several messages can fire in one frame.
 /// </summary>
 [System.Serializable]
-public class KeyHandler : UnityEngine.MonoBehaviour
+public class KeyHandler : MonoBehaviour
 {
-	public KeyHandler()
-	{
-	}
-
 	public virtual void Update()
 	{
 		if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A) || Input.GetKeyDown(KeyCode.Keypad4))

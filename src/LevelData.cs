@@ -1,13 +1,11 @@
-using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Holds per-level tuning tables; level is zero-based internally and the tables are indexed by it
 /// until they run out.
 /// </summary>
 [System.Serializable]
-public class LevelData : UnityEngine.MonoBehaviour
+public class LevelData : MonoBehaviour
 {
 	public int level;
 
@@ -30,10 +28,6 @@ public class LevelData : UnityEngine.MonoBehaviour
 	public int[] levelDropMins;
 
 	public int[] levelDropMaxs;
-
-	public LevelData()
-	{
-	}
 
 	/// <summary>
 	/// Requires every level table to have at least one entry, otherwise indexing element zero
@@ -70,7 +64,7 @@ public class LevelData : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			currentInterval = Mathf.Max((float)0.5f, (float)((float)currentInterval * 0.97f));
+			currentInterval = Mathf.Max(0.5f, currentInterval * 0.97f);
 		}
 		if (level < levelTiles.Length)
 		{
@@ -80,7 +74,7 @@ public class LevelData : UnityEngine.MonoBehaviour
 		{
 			// Integer division happens before Floor, so level 8 gives 3+1=4 tile types, capped at
 			// 6.
-			currentTiles = (int)Mathf.Min((float)6, (float)(3 + Mathf.Floor((float)(level / 8))));
+			currentTiles = (int)Mathf.Min(6, 3 + Mathf.Floor(level / 8));
 		}
 		if (level < levelRequirements.Length)
 		{
@@ -89,7 +83,7 @@ public class LevelData : UnityEngine.MonoBehaviour
 		else
 		{
 			// Level 6 gives 5+(4/2)=7; level 3 gives 5+0=5 since (1/2) truncates to zero.
-			currentReq = (int)(5 + Mathf.Floor((float)((level - 2) / 2)));
+			currentReq = (int)(5 + Mathf.Floor((level - 2) / 2));
 		}
 		// Drop bounds keep their last table value once the tables are exhausted.
 		if (level < levelDropMins.Length)

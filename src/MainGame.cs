@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -7,7 +6,7 @@ using UnityScript.Lang;
 /// bottom; 0 means empty, otherwise tile type plus one.
 /// </summary>
 [System.Serializable]
-public class MainGame : UnityEngine.MonoBehaviour
+public class MainGame : MonoBehaviour
 {
 	public bool running;
 
@@ -69,21 +68,21 @@ public class MainGame : UnityEngine.MonoBehaviour
 
 	private int catcherPos;
 
-	private global::UnityScript.Lang.Array catcherContents;
+	private Array catcherContents;
 
 	public int[] colContents;
 
 	private int nextDropCountdown;
 
-	private global::UnityScript.Lang.Array soundQueue;
+	private Array soundQueue;
 
-	private global::UnityScript.Lang.Array soundDelayQueue;
+	private Array soundDelayQueue;
 
 	private float soundDelay;
 
-	private global::UnityScript.Lang.Array playerSoundQueue;
+	private Array playerSoundQueue;
 
-	private global::UnityScript.Lang.Array playerSoundDelayQueue;
+	private Array playerSoundDelayQueue;
 
 	private float playerSoundDelay;
 
@@ -99,28 +98,28 @@ public class MainGame : UnityEngine.MonoBehaviour
 	{
 		if (colContents.Length != 20)
 		{
-			global::UnityEngine.Debug.LogError((object)"MainGame script colContents array must be size 20.  Please fix this in the editor.");
+			Debug.LogError("MainGame script colContents array must be size 20.  Please fix this in the editor.");
 		}
 		// Clip index for a tile type t (0-based) at column c is t*5+c, so type 2 in column 4 uses
 		// index 14.
 		if (tileChimes.Length != 30 || missChimes.Length != 30 || catcherChimes.Length != 30 || tileAuraFX.Length != 30)
 		{
-			global::UnityEngine.Debug.LogError((object)"MainGame script chimes & tile FX audioClip arrays must be size 30 and filled with the audio files for each event, in the order {type1_left, type1_leftmid, type1_mid, type1_rightmid, type1_right, type2_left, type2_leftmid, ...}.  Please fix this in the editor.");
+			Debug.LogError("MainGame script chimes & tile FX audioClip arrays must be size 30 and filled with the audio files for each event, in the order {type1_left, type1_leftmid, type1_mid, type1_rightmid, type1_right, type2_left, type2_leftmid, ...}.  Please fix this in the editor.");
 		}
 		if (clearFX.Length != 5 || catcherFX.Length != 5 || catcherAuraFX.Length != 5 || tilePersistentSources.Length != 5)
 		{
-			global::UnityEngine.Debug.LogError((object)"MainGame script catcher and clear FX arrays, and tile/column persistent audio source array must be size 5 and filled with the audio files for the left, leftmid, mid, rightmid and right positions of each sound.  Please fix this in the editor.");
+			Debug.LogError("MainGame script catcher and clear FX arrays, and tile/column persistent audio source array must be size 5 and filled with the audio files for the left, leftmid, mid, rightmid and right positions of each sound.  Please fix this in the editor.");
 		}
 		if (tutorialVOs.Length != tutorialsHeard.Length)
 		{
-			global::UnityEngine.Debug.LogError((object)"MainGame tutorialsHeard list must be same length as tutorial samples list.  Please fix this in the editor.");
+			Debug.LogError("MainGame tutorialsHeard list must be same length as tutorial samples list.  Please fix this in the editor.");
 		}
-		catcherContents = new global::UnityScript.Lang.Array();
-		soundQueue = new global::UnityScript.Lang.Array();
-		soundDelayQueue = new global::UnityScript.Lang.Array();
+		catcherContents = new Array();
+		soundQueue = new Array();
+		soundDelayQueue = new Array();
 		soundDelay = 0f;
-		playerSoundQueue = new global::UnityScript.Lang.Array();
-		playerSoundDelayQueue = new global::UnityScript.Lang.Array();
+		playerSoundQueue = new Array();
+		playerSoundDelayQueue = new Array();
 		playerSoundDelay = 0f;
 		catcherPersistentSource.Stop();
 		catcherPersistentSource.volume = 0.5f;
@@ -154,8 +153,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 	/// </summary>
 	private void queueSound(AudioClip clip, float delay)
 	{
-		soundQueue.Push((object)clip);
-		soundDelayQueue.Push((object)delay);
+		soundQueue.Push(clip);
+		soundDelayQueue.Push(delay);
 	}
 
 	private void queuePlayerSound(AudioClip clip)
@@ -170,8 +169,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 
 	private void queuePlayerSound(AudioClip clip, float delay)
 	{
-		playerSoundQueue.Push((object)clip);
-		playerSoundDelayQueue.Push((object)delay);
+		playerSoundQueue.Push(clip);
+		playerSoundDelayQueue.Push(delay);
 	}
 
 	public virtual void onTutorialStart()
@@ -198,7 +197,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 		playerSoundDelay = 0f;
 		// Draws a whole number of ticks uniformly from min to max inclusive, e.g. min 2 max 4
 		// gives 2, 3 or 4.
-		nextDropCountdown = (int)(Mathf.Floor((float)(UnityEngine.Random.value * (float)(level.getMaxDrop() - level.getMinDrop() + 1))) + (float)level.getMinDrop());
+		nextDropCountdown = (int)(Mathf.Floor(Random.value * (level.getMaxDrop() - level.getMinDrop() + 1)) + level.getMinDrop());
 		unduckPersistentCues();
 		if (persistentCues)
 		{
@@ -285,8 +284,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 		// other cues.
 		if (nextDropCountdown <= 0 && soundQueue.length == 0)
 		{
-			float num3 = Mathf.Floor(UnityEngine.Random.value * (float)level.getCurrentTiles());
-			float num4 = Mathf.Floor(UnityEngine.Random.value * 5f);
+			float num3 = Mathf.Floor(Random.value * level.getCurrentTiles());
+			float num4 = Mathf.Floor(Random.value * 5f);
 			// Tiles always enter at row 0 of a random column, stored as type plus one.
 			colContents[(int)(num4 * 4f)] = (int)(num3 + 1f);
 			queueSoundHalf(tileChimes[(int)(num3 * 5f + num4)]);
@@ -294,7 +293,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 			{
 				evaluateColumnPersistentCues();
 			}
-			nextDropCountdown = (int)(Mathf.Floor(UnityEngine.Random.value * (float)(level.getMaxDrop() - level.getMinDrop() + 1))) + level.getMinDrop();
+			nextDropCountdown = (int)Mathf.Floor(Random.value * (level.getMaxDrop() - level.getMinDrop() + 1)) + level.getMinDrop();
 			if (tutorialMode && !tutorialsHeard[1])
 			{
 				SendMessage("onTutorial1");
@@ -489,8 +488,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 	{
 		if (gamePlaying && running && catcherContents.length > 0)
 		{
-			object @value = catcherContents.Shift();
-			catcherContents.Push(@value);
+			object value = catcherContents.Shift();
+			catcherContents.Push(value);
 			score += evalCatcher(false);
 		}
 	}
@@ -502,9 +501,8 @@ public class MainGame : UnityEngine.MonoBehaviour
 	{
 		if (gamePlaying && running && catcherContents.length > 0)
 		{
-			object[] array = new object[0];
 			object value = catcherContents.Pop();
-			catcherContents.Unshift(value, array);
+			catcherContents.Unshift(value);
 			score += evalCatcher(false);
 		}
 	}
@@ -522,7 +520,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 	/// </summary>
 	private int addToCatcher(int tile)
 	{
-		catcherContents.Unshift((object)tile, new object[0]);
+		catcherContents.Unshift(tile);
 		return evalCatcher(true);
 	}
 
@@ -680,18 +678,18 @@ public class MainGame : UnityEngine.MonoBehaviour
 			soundDelay -= Time.deltaTime;
 			// A clip plays once the previous clip's delay has elapsed, and its own delay then
 			// gates the next one.
-			if (!(soundDelay > 0f))
+			if (soundDelay <= 0f)
 			{
 				audio.PlayOneShot((AudioClip)soundQueue[0]);
 				soundDelay = (float)soundDelayQueue.Shift();
 				soundQueue.Shift();
 			}
 		}
-		else if (!(soundDelay <= 0f))
+		else if (soundDelay > 0f)
 		{
 			soundDelay -= Time.deltaTime;
 			// The callback is cleared after sending so it fires once per drain.
-			if (!(soundDelay > 0f) && endOfSoundCallback != null)
+			if (soundDelay <= 0f && endOfSoundCallback != null)
 			{
 				SendMessage(endOfSoundCallback);
 				endOfSoundCallback = null;
@@ -700,7 +698,7 @@ public class MainGame : UnityEngine.MonoBehaviour
 		if (playerSoundQueue.length > 0)
 		{
 			playerSoundDelay -= Time.deltaTime;
-			if (!(playerSoundDelay > 0f))
+			if (playerSoundDelay <= 0f)
 			{
 				audio.PlayOneShot((AudioClip)playerSoundQueue[0]);
 				playerSoundDelay = (float)playerSoundDelayQueue.Shift();

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics.CodeAnalysis;
 using UnityEngine;
 
 [Serializable]
@@ -95,7 +94,7 @@ public class Timer : MonoBehaviour
         {
             if (!paused)
             {
-                countdown -= UnityEngine.Time.deltaTime;
+                countdown -= Time.deltaTime;
                 if (countdown <= 0)
                    SendMessage("onTimeTick");
 
