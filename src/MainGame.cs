@@ -239,21 +239,21 @@ public class MainGame : MonoBehaviour
 	/// </summary>
 	public virtual void onTimeTick()
 	{
-		int num = 0;
+		int tile = 0;
 		for (int i = 0; i < 5; i++)
 		{
 			// A tile in row 3 reaches the catcher row this tick; it is caught only if the catcher
 			// is in its column.
-			num = colContents[i * 4 + 3];
-			if (num != 0)
+			tile = colContents[i * 4 + 3];
+			if (tile != 0)
 			{
 				if (i == catcherPos)
 				{
-					score += addToCatcher(num);
+					score += addToCatcher(tile);
 				}
 				else
 				{
-					queueSoundHalf(missChimes[(num - 1) * 5 + i]);
+					queueSoundHalf(missChimes[(tile - 1) * 5 + i]);
 					if (tutorialMode && !tutorialsHeard[3])
 					{
 						SendMessage("onTutorial3");
@@ -268,10 +268,9 @@ public class MainGame : MonoBehaviour
 			}
 			// Shifts bottom-up so each value is copied before being overwritten; the old row 3
 			// value is discarded.
-			for (int num2 = 2; num2 >= 0; num2--)
+			for (int row = 2; row >= 0; row--)
 			{
-				num = colContents[i * 4 + num2];
-				colContents[i * 4 + num2 + 1] = num;
+				colContents[i * 4 + row + 1] = colContents[i * 4 + row];
 			}
 			colContents[i * 4] = 0;
 		}
@@ -284,11 +283,11 @@ public class MainGame : MonoBehaviour
 		// other cues.
 		if (nextDropCountdown <= 0 && soundQueue.length == 0)
 		{
-			float num3 = Mathf.Floor(Random.value * level.getCurrentTiles());
-			float num4 = Mathf.Floor(Random.value * 5f);
+			float tileType = Mathf.Floor(Random.value * level.getCurrentTiles());
+			float column = Mathf.Floor(Random.value * 5f);
 			// Tiles always enter at row 0 of a random column, stored as type plus one.
-			colContents[(int)(num4 * 4f)] = (int)(num3 + 1f);
-			queueSoundHalf(tileChimes[(int)(num3 * 5f + num4)]);
+			colContents[(int)(column * 4f)] = (int)(tileType + 1f);
+			queueSoundHalf(tileChimes[(int)(tileType * 5f + column)]);
 			if (persistentCues)
 			{
 				evaluateColumnPersistentCues();
@@ -401,18 +400,18 @@ public class MainGame : MonoBehaviour
 	{
 		SendMessage("onTimerPause");
 		endOfSoundCallback = "onTimerResume";
-		int num;
+		int remaining;
 		// Level counted in chunks of 25, 5 and 1 ticks, e.g. level 32 plays one 25-tick, one
 		// 5-tick and two 1-ticks, each followed by a 0.2 second gap.
-		for (num = level.getLevel(); num >= 25; num -= 25)
+		for (remaining = level.getLevel(); remaining >= 25; remaining -= 25)
 		{
 			queueSound(level25tick, level25tick.length + 0.2f);
 		}
-		for (; num >= 5; num -= 5)
+		for (; remaining >= 5; remaining -= 5)
 		{
 			queueSound(level5tick, level5tick.length + 0.2f);
 		}
-		for (; num > 0; num--)
+		for (; remaining > 0; remaining--)
 		{
 			queueSound(level1tick, level1tick.length + 0.2f);
 		}
@@ -531,7 +530,7 @@ public class MainGame : MonoBehaviour
 	/// </summary>
 	private int evalCatcher(bool isEvent)
 	{
-		int num = 0;
+		int cleared = 0;
 		if (isEvent)
 		{
 			endOfSoundCallback = "onTimerResume";
@@ -542,7 +541,7 @@ public class MainGame : MonoBehaviour
 				queueSoundHalf(catcherChimes[((int)catcherContents[0] - 1) * 5 + catcherPos]);
 				catcherContents.Shift();
 				queueSoundHalf(clearFX[catcherPos]);
-				num++;
+				cleared++;
 				// Pausing lets the clear sounds play out before the next tick; onTimerResume
 				// follows when the queue drains.
 				SendMessage("onTimerPause");
@@ -565,7 +564,7 @@ public class MainGame : MonoBehaviour
 				queuePlayerSoundHalf(catcherChimes[((int)catcherContents[0] - 1) * 5 + catcherPos]);
 				catcherContents.Shift();
 				queuePlayerSoundHalf(clearFX[catcherPos]);
-				num++;
+				cleared++;
 			}
 			for (int j = 0; j < catcherContents.length; j++)
 			{
@@ -580,7 +579,7 @@ public class MainGame : MonoBehaviour
 		{
 			SendMessage("onTutorial5");
 		}
-		return num;
+		return cleared;
 	}
 
 	private void onTutorial0()
